@@ -1,0 +1,34 @@
+using RibotFramework;
+using UnityEngine;
+
+public class GamePuzzle
+{
+    public GameBlock[][] Blocks { get; private set; }
+
+    public GameBlock EmptyBlock { get; private set; }
+
+    /// <summary>
+    /// Both Width and Height return the row count, so they agree only on square grids.
+    /// </summary>
+    public int Width => Blocks.Length;
+
+    public int Height => Blocks.Length;
+
+    public GamePuzzle(GameBlock[][] blocksMatrix, GameBlock emptyBlock)
+    {
+        Blocks = blocksMatrix;
+        EmptyBlock = emptyBlock;
+    }
+
+    /// <summary>
+    /// Indexed [y][x]; returns null when the grid is absent or the coordinate is outside its row.
+    /// </summary>
+    public Block GetBlockAt(int x, int y)
+    {
+        if (Blocks == null)
+            return null;
+        if (y < 0 || Blocks.Length <= y || x < 0 || Blocks[y].Length <= x)
+            return null;
+        return Blocks[y][x];
+    }
+}
