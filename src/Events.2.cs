@@ -1,11 +1,10 @@
 using UnityEngine;
 using RibotFramework;
 
-using Block = GameBlock;
 using Event = RibotFramework.Event;
 
 /// <summary>
-/// Events shared by gameplay; here Block refers to GameBlock.
+/// Events shared by gameplay.
 /// </summary>
 public class OnGameStateChanged : Event
 {
@@ -54,7 +53,7 @@ public class OnEditorBlockOptionsTriggered : Event
 }
 
 /// <summary>
-/// Carries an EditorBlock even though the Block alias above refers to the game block type.
+/// Carries the editor block that was pressed.
 /// </summary>
 public class OnBlockPressed : Event
 {
@@ -68,9 +67,9 @@ public class OnBlockPressed : Event
 
 public class OnBlockSlideStarted : Event
 {
-    public Block Block { get; private set; }
+    public GameBlock Block { get; private set; }
 
-    public OnBlockSlideStarted(Block block)
+    public OnBlockSlideStarted(GameBlock block)
     {
         Block = block;
     }
@@ -82,14 +81,14 @@ public class OnBlockSlideStarted : Event
 /// </summary>
 public class OnBlockSlideEnded : Event
 {
-    public Block Block { get; private set; }
+    public GameBlock Block { get; private set; }
     public Vector2Int PreviousCoord { get; private set; }
     public Vector2Int NewCoord { get; private set; }
     public Vector3 OriginalPosition { get; private set; }
     public int OriginalSortingOrder { get; private set; }
     public CardinalPoints TargetDirection { get; private set; }
 
-    public OnBlockSlideEnded(Block block, Vector2Int originalCoord, Vector2Int newCoord, Vector3 originalPosition, int originalSortingOrder, CardinalPoints targetDirection)
+    public OnBlockSlideEnded(GameBlock block, Vector2Int originalCoord, Vector2Int newCoord, Vector3 originalPosition, int originalSortingOrder, CardinalPoints targetDirection)
     {
         Block = block;
         PreviousCoord = originalCoord;

@@ -119,7 +119,7 @@ public class GameBlock : Block, IBeginDragHandler, IDragHandler, IEndDragHandler
         this.gamePuzzleManager = gamePuzzleManager;
         // Default-floor tiles hide their floor unless missing, where it is shown at 20% alpha;
         // fixed tiles also hide their print slot.
-        if (tile.Floor == global::Tile.FloorType.Default)
+        if (tile.Floor == global::Tile.FloorType.None)
         {
             if (!tile.canMove)
                 printSlot.gameObject.SetActive(false);

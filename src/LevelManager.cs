@@ -63,7 +63,7 @@ public class LevelManager : Singleton<LevelManager>
     {
         switch (InfoCenter.gameMode)
         {
-            case Modes.Normal:
+            case Modes.Game:
             {
                 // Rejects negative ids, an unloaded list and ids past the end before touching
                 // fileInfosTxt.
@@ -82,7 +82,7 @@ public class LevelManager : Singleton<LevelManager>
                 break;
             }
             // Edition mode selects nothing and loads no scene.
-            case Modes.Edition:
+            case Modes.Editor:
             {
                 break;
             }

@@ -108,7 +108,7 @@ public static partial class LevelParser
                             {
                                 // The lookup order for each attribute is the block attribute, then
                                 // the slice default, then the layer default.
-                                Tile sliceTile = GetBlockTile(tile, textInfo, defaultTileSlice, defaultTileLayer);
+                                Tile sliceTile = GetDefaultTileFromParameters(tile, textInfo, defaultTileSlice, defaultTileLayer);
                                 tilesList[tilesList.Count - 1].Add(sliceTile);
                             }
                         }

@@ -112,7 +112,7 @@ public class UIManagerGame : MonoBehaviour, IEventHandler<OnItemLooted>, IEventH
     void IEventHandler<OnItemLooted>.Handle(OnItemLooted @event)
     {
         // None clears the slot, which hides the icon and drops the sprite.
-        if (@event.ItemType == ItemTypes.None)
+        if (@event.ItemType == Tile.ItemType.None)
         {
             inventory.gameObject.SetActive(false);
             inventory.sprite = null;
