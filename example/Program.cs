@@ -1,4 +1,5 @@
 using System;
+using UnityEngine.StandIn;
 
 /// <summary>
 /// Plays the host's part: registers the scenes, starts the main menu (or the editor with "editor"),
