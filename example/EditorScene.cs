@@ -41,9 +41,9 @@ public static class EditorScene
         heroPanel.Add<PanelHeroActivator>("heroActivator", Button("Hero", heroPanel), "northBtn", Button("N", heroPanel),
             "westBtn", Button("W", heroPanel), "southBtn", Button("S", heroPanel), "eastBtn", Button("E", heroPanel),
             "heroOutline", outline, "outlineSelector", Obj("Selector", heroPanel, active: false).Add<Image>());
-        OptionList<FloorManagerEditor, FloorButton>("Floors", tileOptions);
-        OptionList<ItemManagerEditor, ItemButton>("Items", tileOptions);
-        OptionList<AccessManagerEditor, AccessButton>("Accesses", tileOptions);
+        OptionList<FloorManagerEditor, FloorButton>("Floors", "FloorButton", tileOptions);
+        OptionList<ItemManagerEditor, ItemButton>("Items", "ItemButton", tileOptions);
+        OptionList<AccessManagerEditor, AccessButton>("Accesses", "AccessButton", tileOptions);
 
         var sizePanel = Obj("SizePanel", ui);
         var sizeController = sizePanel.Add<LevelSizeController>();
@@ -58,10 +58,10 @@ public static class EditorScene
         levelList.Add<EditorLevelSelection>("levelButtonsParent", Obj("Levels", levelList).transform, "levelButtonPrefab", Scenes.LevelButtonPrefab());
     }
 
-    private static void OptionList<TManager, TButton>(string name, GameObject parent) where TManager : MonoBehaviour where TButton : MonoBehaviour
+    private static void OptionList<TManager, TButton>(string name, string buttonName, GameObject parent) where TManager : MonoBehaviour where TButton : MonoBehaviour
     {
         var list = Obj(name, parent);
-        var button = Obj(name.TrimEnd('s') + "Button");
+        var button = Obj(buttonName);
         button.Add<Image>();
         button.Add<Button>();
         button.Add<TButton>();

@@ -61,36 +61,48 @@ public class LevelManager : Singleton<LevelManager>
 
     public void SelectLevel(int levelId, string levelTitle)
     {
+        // Rejects negative ids, an unloaded list and ids past the end before touching
+        // fileInfosTxt.
+        if (levelId < 0 || fileInfosTxt == null || fileInfosTxt.Length <= levelId)
+        {
+            Debug.LogError("Can't load the selected level. The provided id (" + levelId +
+                           ") is not a valid one.");
+            return;
+        }
+
+        currentLevelId = levelId;
+        // Parsing happens before scene 1 loads so CurrentLevelInfos is ready when it
+        // starts.
+        CurrentLevelInfos = LevelParser.LoadLevel(levelTitle, levelId, fileInfosTxt[currentLevelId].text);
+
         switch (InfoCenter.gameMode)
         {
             case Modes.Game:
             {
-                // Rejects negative ids, an unloaded list and ids past the end before touching
-                // fileInfosTxt.
-                if (levelId < 0 || fileInfosTxt == null || fileInfosTxt.Length <= levelId)
-                {
-                    Debug.LogError("Can't load the selected level. The provided id (" + levelId +
-                                   ") is not a valid one.");
-                    return;
-                }
-
-                currentLevelId = levelId;
-                // Parsing happens before scene 1 loads so CurrentLevelInfos is ready when it
-                // starts.
-                CurrentLevelInfos = LevelParser.LoadLevel(levelTitle, levelId, fileInfosTxt[currentLevelId].text);
                 SceneManager.LoadScene(1);
                 break;
             }
-            // Edition mode selects nothing and loads no scene.
+            // The editor stays in its scene and rebuilds its grid from the chosen level.
             case Modes.Editor:
             {
+                RibotController.Instance.Registry.Resolve<EditorSceneManager>().RestartLevel();
                 break;
             }
         }
     }
 
+    /// <summary>
+    /// Saves the level edited in the editor scene; OnLevelSaved is published when it succeeds.
+    /// </summary>
     public void SaveCurrentLevel(bool asSave)
     {
+        var registry = RibotController.Instance.Registry;
+        var camera = registry.Resolve<Camera>();
+        if (LevelParser.TrySaveLevel(registry.Resolve<EditorPuzzleManager>().Puzzle.Blocks.ToTileMatrix(), registry.Resolve<EditorHeroManager>().HeroSpawn,
+                CurrentLevelInfos.LevelName, camera.transform.position.x, camera.transform.position.y, camera.orthographicSize, asSave, out string filePath))
+        {
+            this.Publish(new OnLevelSaved(filePath));
+        }
     }
 
     public void EditLevelInfos(Tile[][] tileMatrix, HeroSpawn heroSpawn)

@@ -44,9 +44,11 @@ public class UIManagerEditor : MonoBehaviour,
 
     private void OnSaveClick() 
     { 
+        LevelManager.Instance.SaveCurrentLevel(false);
     }
     private void OnSaveAsClick()
     {
+        LevelManager.Instance.SaveCurrentLevel(true);
     }
 
     private void OnSettingsClick()
