@@ -134,7 +134,9 @@ public class GameTests : Play
         Assert.True(bullet);
         Assert.Equal(new Vector2Int(0, 3), HeroCell);
 
-        Assert.Contains("Sound: endLevelSound", Run("key D 0.2", "wait 1"));
+        var end = Run("key D 0.2", "wait 1");
+        Assert.Contains("Sound: teleportSound", end);
+        Assert.Contains("Sound: endLevelSound", end);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.Contains("[Play]", Show());
     }
