@@ -1,24 +1,7 @@
-using RibotFramework;
-using UnityEngine;
-using UnityEngine.UI;
-
-/// <summary>
-/// One button of the editor's tile options: shows its sprite and publishes OnTileAccessSelected on click.
-/// </summary>
-[RequireComponent(typeof(Button))]
-public class AccessButton : MonoBehaviour
+public class AccessButton : TileOptionButton<CardinalPoints, OnTileAccessSelected>
 {
-    private CardinalPoints accessType;
-
-    public void Init(CardinalPoints accessType, Sprite sprite)
+    protected override OnTileAccessSelected Selected(CardinalPoints accessType)
     {
-        this.accessType = accessType;
-        GetComponent<Image>().sprite = sprite;
-        GetComponent<Button>().onClick.AddListener(OnButtonPressed);
-    }
-
-    private void OnButtonPressed()
-    {
-        this.Publish(new OnTileAccessSelected(accessType));
+        return new OnTileAccessSelected(accessType);
     }
 }

@@ -1,24 +1,7 @@
-using RibotFramework;
-using UnityEngine;
-using UnityEngine.UI;
-
-/// <summary>
-/// One button of the editor's tile options: shows its sprite and publishes OnTileFloorSelected on click.
-/// </summary>
-[RequireComponent(typeof(Button))]
-public class FloorButton : MonoBehaviour
+public class FloorButton : TileOptionButton<Tile.FloorType, OnTileFloorSelected>
 {
-    private Tile.FloorType floorType;
-
-    public void Init(Tile.FloorType floorType, Sprite sprite)
+    protected override OnTileFloorSelected Selected(Tile.FloorType floorType)
     {
-        this.floorType = floorType;
-        GetComponent<Image>().sprite = sprite;
-        GetComponent<Button>().onClick.AddListener(OnButtonPressed);
-    }
-
-    private void OnButtonPressed()
-    {
-        this.Publish(new OnTileFloorSelected(floorType));
+        return new OnTileFloorSelected(floorType);
     }
 }

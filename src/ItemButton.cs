@@ -1,24 +1,7 @@
-using RibotFramework;
-using UnityEngine;
-using UnityEngine.UI;
-
-/// <summary>
-/// One button of the editor's tile options: shows its sprite and publishes OnTileItemSelected on click.
-/// </summary>
-[RequireComponent(typeof(Button))]
-public class ItemButton : MonoBehaviour
+public class ItemButton : TileOptionButton<Tile.ItemType, OnTileItemSelected>
 {
-    private Tile.ItemType itemType;
-
-    public void Init(Tile.ItemType itemType, Sprite sprite)
+    protected override OnTileItemSelected Selected(Tile.ItemType itemType)
     {
-        this.itemType = itemType;
-        GetComponent<Image>().sprite = sprite;
-        GetComponent<Button>().onClick.AddListener(OnButtonPressed);
-    }
-
-    private void OnButtonPressed()
-    {
-        this.Publish(new OnTileItemSelected(itemType));
+        return new OnTileItemSelected(itemType);
     }
 }
