@@ -71,8 +71,8 @@ public class LevelManager : Singleton<LevelManager>
         }
 
         currentLevelId = levelId;
-        // Parsing happens before scene 1 loads so CurrentLevelInfos is ready when it
-        // starts.
+        // Parsing happens first so CurrentLevelInfos is ready when scene 1 starts or the editor
+        // rebuilds its grid.
         CurrentLevelInfos = LevelParser.LoadLevel(levelTitle, levelId, fileInfosTxt[currentLevelId].text);
 
         switch (InfoCenter.gameMode)
