@@ -90,9 +90,10 @@ namespace UnityEngine.StandIn
                 .OrderBy(g => g.transform.position.z).ThenByDescending(g => g.GetComponent<SpriteRenderer>()?.sortingOrder ?? 0)
                 .FirstOrDefault();
 
-        /// <summary>Press and release on the world: the object hit gets OnMouseUp.</summary>
+        /// <summary>Press and release on the world: the object hit gets OnMouseUp. With no camera nothing is hit.</summary>
         public static GameObject Tap(Vector2 point)
         {
+            if (MainCamera == null) return null;
             Input.mousePosition = MainCamera.WorldToScreenPoint(point);
             var hit = HitTest(point);
             if (hit != null)
@@ -101,10 +102,11 @@ namespace UnityEngine.StandIn
         }
 
         /// <summary>Drags the pointer across the world over the given time, one step a frame; the
-        /// object hit at the start gets the drag events.</summary>
+        /// object hit at the start gets the drag events. With no camera nothing is hit.</summary>
         public static GameObject Drag(Vector2 from, Vector2 to, float seconds)
         {
             var camera = MainCamera;
+            if (camera == null) return null;
             var hit = HitTest(from);
             var data = new PointerEventData(EventSystem.current);
             void MoveTo(Vector2 p) => data.position = Input.mousePosition = camera.WorldToScreenPoint(p);
