@@ -70,7 +70,7 @@ public class Commands
     {
         int index = 0, hash = name.LastIndexOf('#');
         if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index)) name = name.Substring(0, hash);
-        return PlayerLoop.Roots.SelectMany(Tree).Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>())
+        return PlayerLoop.Roots.SelectMany(PlayerLoop.Hierarchy).Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>())
             .Where(c => c != null && (c.gameObject.name == name || Label(c.gameObject) == name || c.GetComponent<Image>()?.sprite?.name == name))
             .Skip(index).FirstOrDefault();
     }
@@ -104,9 +104,6 @@ public class Commands
         PlayerLoop.Run(seconds);
         joystick.OnPointerUp(data);
     }
-
-    private static System.Collections.Generic.IEnumerable<GameObject> Tree(GameObject go) =>
-        new[] { go }.Concat(go.transform.Cast<Transform>().SelectMany(t => Tree(t.gameObject)));
 
     private static string Label(GameObject go) => go.transform.Cast<Transform>().Select(t => t.GetComponent<Text>()?.text).FirstOrDefault(t => t != null);
 

@@ -17,6 +17,9 @@ namespace UnityEngine.StandIn
 
         public static IEnumerable<GameObject> Roots => Engine.objects.Where(g => g.transform.parent == null).ToList();
 
+        /// <summary>The object and everything under it, parents first.</summary>
+        public static IEnumerable<GameObject> Hierarchy(GameObject root) => Engine.Hierarchy(root);
+
         public static void RegisterScene(int buildIndex, Action build) => SceneManager.builders[buildIndex] = build;
 
         /// <summary>Starts afresh: every object is destroyed, the scene is loaded and one frame runs.</summary>
@@ -93,8 +96,9 @@ namespace UnityEngine.StandIn
         /// <summary>Press and release on the world: the object hit gets OnMouseUp. With no camera nothing is hit.</summary>
         public static GameObject Tap(Vector2 point)
         {
-            if (MainCamera == null) return null;
-            Input.mousePosition = MainCamera.WorldToScreenPoint(point);
+            var camera = MainCamera;
+            if (camera == null) return null;
+            Input.mousePosition = camera.WorldToScreenPoint(point);
             var hit = HitTest(point);
             if (hit != null)
                 foreach (var b in hit.components.OfType<MonoBehaviour>().ToList()) Engine.Send(b, "OnMouseUp");
