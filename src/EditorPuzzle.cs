@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Square grid of editor blocks, indexed [y][x], plus the first movable missing block.
+/// Grid of editor blocks, indexed [y][x], plus the first movable missing block.
 /// </summary>
 public class EditorPuzzle
 {
@@ -10,7 +10,7 @@ public class EditorPuzzle
 
     public int Width => Blocks.Length;
     /// <summary>
-    /// Height equals Width because the grid is always built square.
+    /// Height equals Width: the resizing in EditorPuzzleBehaviour treats the grid as square.
     /// </summary>
     public int Height => Blocks.Length;
 

@@ -93,8 +93,8 @@ public class EditorPuzzleManager : MonoBehaviour
         EditorBlock emptyBlock = null;
         for (int y = 0; y < matrix.Length; y++)
         {
-            // Rows take the row count as length, so the tile matrix is assumed square.
-            matrix[y] = new EditorBlock[matrix.Length];
+            // Each row takes the length of its own row in the tile matrix.
+            matrix[y] = new EditorBlock[LevelInfos.TilesMatrix[y].Length];
             for (int x = 0; x < matrix[y].Length; x++)
             {
                 EditorBlock blk = CreateBlock(x, y, LevelInfos.TilesMatrix[y][x], itemsAndSprites);

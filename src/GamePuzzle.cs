@@ -8,9 +8,9 @@ public class GamePuzzle
     public GameBlock EmptyBlock { get; private set; }
 
     /// <summary>
-    /// Both Width and Height return the row count, so they agree only on square grids.
+    /// Width is the column count of the first row and Height the row count.
     /// </summary>
-    public int Width => Blocks.Length;
+    public int Width => Blocks[0].Length;
 
     public int Height => Blocks.Length;
 

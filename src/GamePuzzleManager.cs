@@ -111,8 +111,8 @@ public class GamePuzzleManager : MonoBehaviour, IEventHandler<OnBlockSlideStarte
 
 		for(int i = 0; i < blockList.Length; i++)
 		{
-			// Each row is sized by the number of rows in TilesMatrix.
-			blockList[i] = new GameBlock[blockList.Length];
+			// Each row is sized by its own row in TilesMatrix.
+			blockList[i] = new GameBlock[LevelInfos.TilesMatrix[i].Length];
 			for(int j = 0; j < blockList[i].Length; j++)
 			{
 				Tile tile = LevelInfos.TilesMatrix[i][j];

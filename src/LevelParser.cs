@@ -156,7 +156,7 @@ public static partial class LevelParser
             Debug.LogError($"No hero spawn found\nCreating a default one");
             heroSpawn = new HeroSpawn(0, 0, CardinalPoints.E);
         }
-        else if (heroSpawn.x >= tilesMatrix.Length || heroSpawn.y >= tilesMatrix[heroSpawn.x].Length)
+        else if (heroSpawn.x < 0 || heroSpawn.y < 0 || heroSpawn.y >= tilesMatrix.Length || heroSpawn.x >= tilesMatrix[heroSpawn.y].Length)
         {
             Debug.LogError($"Hero spawn not valid\nCreating a default one");
             heroSpawn = new HeroSpawn(0, 0, CardinalPoints.E);

@@ -9,6 +9,13 @@ public class GameTests : Play
 {
     private string StartLevel(string label, params string[] lines) => Start(0, new[] { "click Play", "click " + label }.Concat(lines).ToArray());
 
+    private string StartLevelFrom(string layer, string spawn, params string[] lines)
+    {
+        Start(0, "click Play");
+        LevelManager.Instance.fileInfosTxt[0] = new TextAsset($"<level><heroSpawn {spawn} facingDirection='E' /><layer><default floor='Stone2' />{layer}</layer></level>");
+        return Run(new[] { "click 01 - Gate" }.Concat(lines).ToArray());
+    }
+
     private const string Slid = "block (1, 1) at (0, -0.5) order 20 floor stone1";
     private const string Unslid = "block (0, 1) at (-0.5, -0.25) order 10 floor stone1";
 
@@ -139,6 +146,16 @@ public class GameTests : Play
         Assert.Contains("Sound: endLevelSound", end);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.Contains("[Play]", Show());
+    }
+
+    [Fact]
+    public void AGridWithMoreRowsThanColumnsLoadsWholeKeepsItsSpawnAndSlides()
+    {
+        var played = StartLevelFrom("<slice><block isMissing='true' canMove='true' /><block canMove='true' floor='Stone1' /></slice>" +
+            "<slice><block /><block /></slice><slice><block /><block /></slice>", "x='1' y='2'", $"drag {At(1, 0)} {At(0, 0)}");
+        Assert.DoesNotContain("Exception", played);
+        Assert.Equal(new Vector2Int(1, 2), HeroCell);
+        Assert.Contains("block (0, 0) at (0, 0) order 0 floor stone1", Show());
     }
 
     [Fact]
