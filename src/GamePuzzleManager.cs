@@ -333,8 +333,10 @@ public class GamePuzzleManager : MonoBehaviour, IEventHandler<OnBlockSlideStarte
 				{
 					if(neighbour.Tile.Item == Tile.ItemType.Lantern)
 					{
+						// The ghost is removed once, however many lanterns it touches.
 						block.SetTileItem(Tile.ItemType.None);
 						this.Publish(new OnEnemyKilled(Tile.ItemType.Ghost));
+						break;
 					}
 				}
 				break;

@@ -159,6 +159,16 @@ public class GameTests : Play
     }
 
     [Fact]
+    public void AGhostSlidBetweenTwoLanternsIsKilledOnce()
+    {
+        var slid = StartLevelFrom("<slice><block /><block canMove='true' item='Lantern' /><block /></slice>" +
+            "<slice><block canMove='true' item='Lantern' /><block isMissing='true' canMove='true' /><block canMove='true' item='Ghost' /></slice>",
+            "x='0' y='0'", $"drag {At(2, 1)} {At(1, 1)}");
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(slid, "flameSound"));
+        Assert.Contains("block (1, 1) at (0, -0.5) order 20 floor stone2 access access_none item - movable", Show());
+    }
+
+    [Fact]
     public void PauseStopsTheHeroAndItsMenuResumesRestartsAndLeaves()
     {
         StartLevel("01 - Gate", "click Settings", "key D 0.2", "wait 1");
