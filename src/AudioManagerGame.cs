@@ -33,6 +33,7 @@ public class AudioManagerGame : AudioManager,
             this.blockSlideSound.volume = value;
             this.swordSound.volume = value;
             this.teleportSound.volume = value;
+            this.endLevelSound.volume = value;
         }
     }
 

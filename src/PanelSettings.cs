@@ -39,8 +39,7 @@ public class PanelSettings : MonoBehaviour
     }
     private void OnBackToMenuPressed()
     {
+        // The subscribed menu's back handler publishes the button press.
         backToMenu?.Invoke();
-
-        this.Publish(new OnButtonPressed());
     }
 }
