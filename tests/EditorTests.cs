@@ -22,8 +22,7 @@ public class EditorTests : Play
         Assert.Contains("block (0, 0) at (0, 0) order 0 floor stone2_fixed access access_SE item -\n    HeroMarker hero_marker at (0, 0.5) flipX\n", show);
         Assert.Contains("block (3, 2) at (0.5, -1.25) order 50 floor wood access access_none item lantern can-move", show);
 
-        LevelManager.Instance.fileInfosTxt[0] = new TextAsset("<level><heroSpawn x='1' y='2' facingDirection='E' /><layer>" +
-            "<slice><block /><block /></slice><slice><block /><block /></slice><slice><block /><block /></slice></layer></level>");
+        ReplaceFirstLevel("x='1' y='2'", "<slice><block /><block /></slice><slice><block /><block /></slice><slice><block /><block /></slice>");
         var tall = Run("click 01 - Gate", "show");
         Assert.DoesNotContain("Exception", tall);
         Assert.Equal(6, Blocks(tall));

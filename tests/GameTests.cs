@@ -12,7 +12,7 @@ public class GameTests : Play
     private string StartLevelFrom(string layer, string spawn, params string[] lines)
     {
         Start(0, "click Play");
-        LevelManager.Instance.fileInfosTxt[0] = new TextAsset($"<level><heroSpawn {spawn} facingDirection='E' /><layer><default floor='Stone2' />{layer}</layer></level>");
+        ReplaceFirstLevel(spawn, layer);
         return Run(new[] { "click 01 - Gate" }.Concat(lines).ToArray());
     }
 

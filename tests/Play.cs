@@ -36,6 +36,10 @@ public abstract class Play
     /// <summary>The world point of a grid cell, as typed in tap and drag.</summary>
     protected static string At(int x, int y) => FormattableString.Invariant($"{(x - y) * 0.5f} {-(x + y) * 0.25f}");
 
+    /// <summary>Puts a level of one layer, from its spawn attributes and slices, in place of the first level file.</summary>
+    protected static void ReplaceFirstLevel(string spawn, string layer) => LevelManager.Instance.fileInfosTxt[0] =
+        new TextAsset($"<level><heroSpawn {spawn} facingDirection='E' /><layer><default floor='Stone2' />{layer}</layer></level>");
+
     protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
     protected static T BlockAt<T>(int x, int y) where T : Block =>
