@@ -9,7 +9,7 @@ public class AccessManagerEditor : MonoBehaviour
     {
         // Creates one button for each sprite entry in the container, in the container's
         // enumeration order.
-        foreach (var acces in RibotFramework.Singleton<AssetsContainer>.Instance.AccessSprites)
+        foreach (var acces in AssetsContainer.Instance.AccessSprites)
         {
             GameObject buttonGO = Instantiate(buttonPrefab, content.transform);
             AccessButton button = buttonGO.GetComponent<AccessButton>();

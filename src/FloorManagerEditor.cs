@@ -13,7 +13,7 @@ public class FloorManagerEditor : MonoBehaviour
         {
             GameObject buttonGO = Instantiate(buttonPrefab, content.transform);
             FloorButton button = buttonGO.GetComponent<FloorButton>();
-            button.Init(floorType, RibotFramework.Singleton<AssetsContainer>.Instance.GetFloor(floorType, true));
+            button.Init(floorType, AssetsContainer.Instance.GetFloor(floorType, true));
         }
     }
 }

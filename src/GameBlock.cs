@@ -119,7 +119,7 @@ public class GameBlock : Block, IBeginDragHandler, IDragHandler, IEndDragHandler
         this.gamePuzzleManager = gamePuzzleManager;
         // Default-floor tiles hide their floor unless missing, where it is shown at 20% alpha;
         // fixed tiles also hide their print slot.
-        if (tile.Floor == global::Tile.FloorType.None)
+        if (tile.Floor == Tile.FloorType.None)
         {
             if (!tile.canMove)
                 printSlot.gameObject.SetActive(false);
@@ -128,11 +128,11 @@ public class GameBlock : Block, IBeginDragHandler, IDragHandler, IEndDragHandler
             else
                 floorSlot.enabled = false;
         }
-        if (tile.Item == global::Tile.ItemType.Lantern)
+        if (tile.Item == Tile.ItemType.Lantern)
             GameObject.Instantiate(AssetsContainer.Instance.GetCandleLight(), itemSlot.transform);
-        if (tile.Item == global::Tile.ItemType.End)
+        if (tile.Item == Tile.ItemType.End)
             GameObject.Instantiate(AssetsContainer.Instance.GetEndOfLevelLight(), itemSlot.transform);
-        if (tile.Item == global::Tile.ItemType.TeleportHorizontal || tile.Item == global::Tile.ItemType.TeleportVertical)
+        if (tile.Item == Tile.ItemType.TeleportHorizontal || tile.Item == Tile.ItemType.TeleportVertical)
             GameObject.Instantiate(AssetsContainer.Instance.GetTeleportLight(), itemSlot.transform);
         // Detached so the print stays in place while the block itself moves.
         printSlot.transform.SetParent(null);

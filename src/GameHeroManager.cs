@@ -95,7 +95,7 @@ public class GameHeroManager : MonoBehaviour,
         onHeroLoaded?.Invoke(false);
     }
 
-    private void OnItemLooted(global::Tile.ItemType itemType)
+    private void OnItemLooted(Tile.ItemType itemType)
     {
         this.Publish(new OnItemLooted(itemType));
     }

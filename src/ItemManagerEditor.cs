@@ -13,7 +13,7 @@ public class ItemManagerEditor : MonoBehaviour
         {
             GameObject buttonGO = Instantiate(buttonPrefab, content.transform);
             ItemButton button = buttonGO.GetComponent<ItemButton>();
-            button.Init(itemType, RibotFramework.Singleton<AssetsContainer>.Instance.GetItem(itemType));
+            button.Init(itemType, AssetsContainer.Instance.GetItem(itemType));
         }
     }
 }

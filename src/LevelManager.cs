@@ -51,8 +51,8 @@ public class LevelManager : Singleton<LevelManager>
 
         lock (sLock)
         {
-            fileInfosTxt = new TextAsset[(levelsBundle.Length)];
-            for (int i = 0; i < (levelsBundle.Length); ++i)
+            fileInfosTxt = new TextAsset[levelsBundle.Length];
+            for (int i = 0; i < levelsBundle.Length; ++i)
             {
                 fileInfosTxt[i] = (TextAsset)levelsBundle[i];
             }

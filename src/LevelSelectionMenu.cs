@@ -42,17 +42,17 @@ public class LevelSelectionMenu : MonoBehaviour
     {
         // Level files may not be loaded when this starts, so the coroutine polls once per frame
         // until the array exists and never gives up if it stays null.
-        while (Singleton<LevelManager>.Instance.fileInfosTxt == null)
+        while (LevelManager.Instance.fileInfosTxt == null)
         {
             yield return null;
         }
         //All the loaded levels from the game
-        for (int i = 0; i < Singleton<LevelManager>.Instance.fileInfosTxt.Length; i++)
+        for (int i = 0; i < LevelManager.Instance.fileInfosTxt.Length; i++)
         {
             GameObject button = Instantiate(levelButtonPrefab, levelButtonsParent.transform);
-            button.GetComponent<ButtonInfos>().Init((i + 1).ToString("00") + " - " + LevelInfos.GetLevelDisplayName(Singleton<LevelManager>.Instance.fileInfosTxt[i].name));
+            button.GetComponent<ButtonInfos>().Init((i + 1).ToString("00") + " - " + LevelInfos.GetLevelDisplayName(LevelManager.Instance.fileInfosTxt[i].name));
             // The index passed here is zero-based, unlike the label above.
-            button.AddComponent<LevelButton>().Init(i, LevelInfos.GetLevelDisplayName(Singleton<LevelManager>.Instance.fileInfosTxt[i].name));
+            button.AddComponent<LevelButton>().Init(i, LevelInfos.GetLevelDisplayName(LevelManager.Instance.fileInfosTxt[i].name));
         }
     }
 }

@@ -86,7 +86,7 @@ public class PauseMenu : MonoBehaviour
 
     private void OnMainMenuPressed()
     {
-        Singleton<LevelManager>.Instance.GoToStartMenu();
+        LevelManager.Instance.GoToStartMenu();
 
         this.Publish(new OnButtonPressed());
     }

@@ -100,13 +100,13 @@ public class UIManagerGame : MonoBehaviour, IEventHandler<OnItemLooted>, IEventH
     private void OpenSettingsClick()
     {
         // Pause is published before the panel opens so gameplay stops while settings are shown.
-        this.Publish<OnPauseGame>(new OnPauseGame(true));
+        this.Publish(new OnPauseGame(true));
         settingsCanvas.SetActive(true);
     }
     
     private void CancelLastMoveClick()
     {
-        this.Publish<OnCancelPressed>(new OnCancelPressed());
+        this.Publish(new OnCancelPressed());
     }
 
     void IEventHandler<OnItemLooted>.Handle(OnItemLooted @event)
