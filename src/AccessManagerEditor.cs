@@ -9,11 +9,11 @@ public class AccessManagerEditor : MonoBehaviour
     {
         // Creates one button for each sprite entry in the container, in the container's
         // enumeration order.
-        foreach (var acces in AssetsContainer.Instance.AccessSprites)
+        foreach (var access in AssetsContainer.Instance.AccessSprites)
         {
             GameObject buttonGO = Instantiate(buttonPrefab, content.transform);
             AccessButton button = buttonGO.GetComponent<AccessButton>();
-            button.Init(acces.Key, acces.Value);
+            button.Init(access.Key, access.Value);
         }
     }
 }

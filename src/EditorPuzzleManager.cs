@@ -129,7 +129,7 @@ public class EditorPuzzleManager : MonoBehaviour
 
     private EditorBlock CreateBlock(int x, int y, Tile tile, Dictionary<Tile.ItemType, Sprite> itemsAndSprites)
     {
-        Sprite accessBottomContent = AssetsContainer.Instance.GetAccess(tile.Access);
+        Sprite accessSprite = AssetsContainer.Instance.GetAccess(tile.Access);
 
         GameObject obj = Instantiate(
             tileTemplate,
@@ -143,7 +143,7 @@ public class EditorPuzzleManager : MonoBehaviour
         obj.GetComponent<SpriteRenderer>().sortingOrder = x + y;
 
         EditorBlock blockScript = obj.GetComponent<EditorBlock>();
-        blockScript.Init(new Vector2Int(x, y), tile, AssetsContainer.Instance.GetFloor(tile.Floor, tile.canMove), accessBottomContent, itemsAndSprites[tile.Item], (x + y) * 10);
+        blockScript.Init(new Vector2Int(x, y), tile, AssetsContainer.Instance.GetFloor(tile.Floor, tile.canMove), accessSprite, itemsAndSprites[tile.Item], (x + y) * 10);
         return blockScript;
     }
 

@@ -100,14 +100,14 @@ public class GamePuzzleManager : MonoBehaviour, IEventHandler<OnBlockSlideStarte
 	{
 		DestroyCurrentPuzzle();
 		var blockList = new GameBlock[LevelInfos.TilesMatrix.Length][];
-		Dictionary<Tile.ItemType, Sprite> _itemsAndSprites = new Dictionary<Tile.ItemType, Sprite>();
+		Dictionary<Tile.ItemType, Sprite> itemsAndSprites = new Dictionary<Tile.ItemType, Sprite>();
 
 		foreach(Tile.ItemType item in System.Enum.GetValues(typeof(Tile.ItemType)))
 		{
-			_itemsAndSprites.Add(item, AssetsContainer.Instance.GetItem(item));
+			itemsAndSprites.Add(item, AssetsContainer.Instance.GetItem(item));
 		}
 
-		GameBlock _linkedBlock1 = null, _linkedBlock2 = null;
+		GameBlock emptyBlock = null, teleportBlock = null;
 
 		for(int i = 0; i < blockList.Length; i++)
 		{
@@ -116,21 +116,21 @@ public class GamePuzzleManager : MonoBehaviour, IEventHandler<OnBlockSlideStarte
 			for(int j = 0; j < blockList[i].Length; j++)
 			{
 				Tile tile = LevelInfos.TilesMatrix[i][j];
-				GameBlock temp = CreateBlock(j, i, tile, _itemsAndSprites);
+				GameBlock temp = CreateBlock(j, i, tile, itemsAndSprites);
 				// Runs in row order, so the empty block is the first tile that is both missing and
 				// movable. Teleport tiles are paired in the same order.
-				HandleBlockCaterory(temp, ref _linkedBlock1, ref _linkedBlock2);
+				HandleBlockCategory(temp, ref emptyBlock, ref teleportBlock);
 				blockList[i][j] = temp;
 			}
 		}
-		if(_linkedBlock1 != null)
+		if(emptyBlock != null)
 		{
-			emptyBlockPosition = _linkedBlock1.transform.position;
+			emptyBlockPosition = emptyBlock.transform.position;
 		}
-		puzzle = new GamePuzzle(blockList, _linkedBlock1);
+		puzzle = new GamePuzzle(blockList, emptyBlock);
 	}
 
-	private void HandleBlockCaterory(GameBlock block, ref GameBlock emptyBlock, ref GameBlock teleportBlock)
+	private void HandleBlockCategory(GameBlock block, ref GameBlock emptyBlock, ref GameBlock teleportBlock)
 	{
 		// Only the first qualifying tile becomes the empty block. Later missing, movable tiles are
 		// handled like any other tile.
